@@ -1,0 +1,105 @@
+using System;
+
+namespace PritaVex.Ghostc.GCRandom
+{
+    /// <summary>
+    /// 随机数，3到9223372036854775807范围内的所有随机整数被随机抽到的概率相同。
+    /// </summary>
+    public class LongRandom
+    {
+        private readonly long mBig = long.MaxValue;//调用的索引与值最大取值范围,大于mBig的随机数种子错误。
+        private readonly long mSeed = -358844548;//随机数种子
+
+        private int inext;
+        private int inextp;
+        private long[] seedArray = new long[101];
+
+        public LongRandom(long seed)
+        {
+            long mj;
+            long mk = mSeed - Math.Abs(seed);
+            seedArray[100] = mk;
+            long i = 1;
+            int ii = 1;
+            while (ii < 100)
+            {
+                mj = (21 * ii) % 100;
+                seedArray[mj] = i;
+                i = mk - i;
+                if (i < 0)
+                {
+                    i += mBig;
+                }
+                mk = seedArray[mj];
+                ii++;
+            }
+            int k;
+            for (k = 1; k < 6; k++)
+            {
+                for (ii = 1; ii < 101; ii++)
+                {
+                    seedArray[ii] -= seedArray[1 + (ii + 30) % 100];
+                    if (seedArray[ii] < 0) seedArray[ii] += mBig;
+                }
+            }
+            inext = 0;
+            inextp = 21;
+        }
+
+        protected double sample()
+        {
+            long mj;
+            int loc_inext = inext;
+            int loc_inextp = inextp;
+            if (++loc_inext >= 101)
+            {
+                loc_inext = 1;
+            }
+            if (++loc_inextp >= 101)
+            {
+                loc_inextp = 1;
+            }
+            mj = seedArray[loc_inext] - seedArray[loc_inextp];
+            if (mj < 0)
+            {
+                mj += mBig;
+            }
+            seedArray[loc_inext] = mj;
+            inext = loc_inext;
+            inextp = loc_inextp;
+            return mj * (1.0 / mBig);
+        }
+        /// <summary>
+        /// 指定最小值与最大值，在此范围内的闭区间获得随机整数。
+        /// </summary>
+        /// <param name="minValue">随机数开始值。</param>
+        /// <param name="maxValue">随机数结束值。</param>
+        /// <returns></returns>
+        public long Next(long minValue, long maxValue)
+        {
+            if (minValue > maxValue)
+            {
+                throw new ArgumentOutOfRangeException("minValue", "minValue不能大于maxValue。");
+            }
+            long range = 0;
+            try
+            {
+                range = checked(maxValue - minValue);
+            }
+            catch (OverflowException)
+            {
+                throw new ArgumentOutOfRangeException("minValue,maxValue", "maxValue与minValue差值应为0至9223372036854775807中任意一整数。");
+            }
+
+            return (long)(sample() * range) + minValue;
+        }
+        /// <summary>
+        /// 仅仅只取得0至1之间的随机数。
+        /// </summary>
+        /// <returns></returns>
+        public double NextDouble()
+        {
+            return sample();
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+
+
+namespace Origin.Cryptography
+{
+    public class DESSymmetricProvider : SymmetricProviderBase
+    {
+        string password;
+
+        public DESSymmetricProvider() : this(CipherMode.CBC, PaddingMode.PKCS7, null, Encoding.UTF8, 0x1000)
+        {
+        }
+
+        public DESSymmetricProvider(string password) : this(CipherMode.CBC, PaddingMode.PKCS7, password, Encoding.UTF8, 0x1000)
+        {
+        }
+
+        public DESSymmetricProvider(CipherMode cipher, PaddingMode padding, string password, Encoding encoding, int bufferSize)
+        {
+            if (encoding == null)
+            {
+                throw new ArgumentNullException("encoding");
+            }
+
+            if (string.IsNullOrWhiteSpace(password))
+            {
+                password = "DEFAULT_PASSWORD_PLACEHOLDER";
+            }
+
+            if (bufferSize <= 0)
+            {
+                bufferSize = 0x1000;
+            }
+
+            Password = password;
+            Encoding = encoding;
+            Padding = padding;
+            Mode = cipher;
+            Provider = typeof(DESCryptoServiceProvider);
+            BufferSize = bufferSize;
+        }
+
+        private string Password
+        {
+            get
+            {
+                return this.password;
+            }
+            set
+            {
+                this.password = value;
+            }
+        }
+
+        protected override byte[] GetSymmetricKey(string password)
+        {
+            password = string.Format("{0}{1}", this.Password, password);
+
+            using (SHA1CryptoServiceProvider provider = new SHA1CryptoServiceProvider())
+            {
+                byte[] temp = provider.ComputeHash(this.Encoding.GetBytes(password));
+                byte[] output = new byte[0x8];
+
+                for (int i = 0; i < 0x1; i++)
+                {
+                    Buffer.BlockCopy(temp, 0x0, output, i * 0x8, 0x8);
+                }
+
+                return output;
+            }
+        }
+
+        protected override byte[] GetSymmetricVector(string password)
+        {
+            password = string.Format("{0}{1}", this.Password, password);
+
+            using (SHA1CryptoServiceProvider provider = new SHA1CryptoServiceProvider())
+            {
+                byte[] temp = provider.ComputeHash(this.Encoding.GetBytes(password));
+                byte[] output = new byte[0x8];
+
+                for (int i = 0; i < 0x1; i++)
+                {
+                    Buffer.BlockCopy(temp, 0x0, output, i * 0x8, 0x8);
+                }
+
+                return output;
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace Origin.Cryptography
+{
+    #region Using Directives
+
+    using System.Security.Cryptography;
+    using System.Text;
+
+    #endregion
+
+    public class SHA512HashProvider : HashProviderBase
+    {
+        #region Constructors
+
+        public SHA512HashProvider()
+        {
+            this.Encoding = Encoding.UTF8;
+            this.Provider = typeof(SHA512CryptoServiceProvider);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace SealManamer.Model
+{
+    public class SealUser
+    {
+        public string CorpName { get; set; }
+
+        public string Pwd { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using Softdog;
+using Xunit;
+
+namespace Tests
+{
+    // Only the checks that run before the driver (NuDisk21.dll) is reached; no key data is made.
+    public class SoftdogTests
+    {
+        [Fact]
+        public void RangeChecksRefuseBeforeTheDriver()
+        {
+            DSoftdogBase dog = new DSoftdogBase();
+            Assert.Equal("分区的起始地址大于结束地址", Assert.Throws<Exception>(() => dog.SoftDogRead(5, 2)).Message);
+            Assert.Equal("分区的起始地址大于结束地址", Assert.Throws<Exception>(() => dog.SoftDogWrite(5, new byte[1], 2)).Message);
+            Assert.Equal("您输入的数据长度太大，数据区域不能承载", Assert.Throws<Exception>(() => dog.SoftDogWrite(0, new byte[33], 3)).Message);
+            Assert.Equal("您输入的数据长度太大，数据区域不能承载", Assert.Throws<Exception>(() => dog.SoftDogWrite(0, new byte[9])).Message);
+            Assert.Contains("[25]", Assert.Throws<Exception>(() => dog.Clear(25)).Message);
+            Assert.Contains("[-1]", Assert.Throws<Exception>(() => dog.Clear(-1)).Message);
+        }
+
+        [Fact]
+        public void CorporationIdMustHaveTwelveCharacters()
+        {
+            Assert.True(Common.IsNumber("000000000001"));
+            Assert.False(Common.IsNumber("00000000001"));
+        }
+
+        [Fact]
+        public void SetDataEncodesThePasswordsThenRefusesAModelWithoutId()
+        {
+            SoftdogDataProvider provider = new SoftdogDataProvider();
+            SoftDogModel model = new SoftDogModel { CorpName = "单位", FixedPassword = "fixed", VariablePassword = "" };
+            Assert.Equal("CorporationId", Assert.Throws<ArgumentNullException>(() => provider.SetData(model)).ParamName);
+            model.FixedPassword = null;
+            Assert.Throws<ArgumentNullException>(() => provider.SetData(model));
+        }
+    }
+}

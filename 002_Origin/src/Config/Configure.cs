@@ -176,9 +176,6 @@ namespace Origin.Config
             Synchro.EnterUpgradeableReadLock();
             try
             {
-                // The cache uses case-insensitive keys, but the tree walk below is case-sensitive.
-                // Only names that have already been resolved benefit from the relaxed matching.
-                if (Sections.ContainsKey(name)) { return Sections[name]; }
                 //根据配置节点名称检索该配置节点，名称中的“.”表示检索的层次关系。
                 XElement element = Document.Root;
                 if (name.StartsWith(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -187,6 +184,9 @@ namespace Origin.Config
                     // the same node. Surplus dots are trimmed, so "Origin..Db." becomes "Db".
                     name = name.Remove(0, Document.Root.Name.ToString().Length).TrimStart('.').TrimEnd('.');
                 }
+                // The cache uses case-insensitive keys, but the tree walk below is case-sensitive.
+                // Only names that have already been resolved benefit from the relaxed matching.
+                if (Sections.ContainsKey(name)) { return Sections[name]; }
                 var names = name.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < names.Length; i++)
                 {

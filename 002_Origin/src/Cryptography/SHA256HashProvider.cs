@@ -14,6 +14,7 @@ namespace Origin.Cryptography
         public SHA256HashProvider()
         {
             this.Encoding = Encoding.UTF8;
+            this.Type = "SHA256";
             this.Provider = typeof(SHA256CryptoServiceProvider);
         }
 

@@ -14,6 +14,7 @@ namespace Origin.Cryptography
 		public SHA384HashProvider()
 		{
             this.Encoding = Encoding.UTF8;
+            this.Type = "SHA384";
             this.Provider = typeof(SHA384CryptoServiceProvider);
 		}
 

@@ -14,6 +14,7 @@ namespace Origin.Cryptography
         public SHA512HashProvider()
         {
             this.Encoding = Encoding.UTF8;
+            this.Type = "SHA512";
             this.Provider = typeof(SHA512CryptoServiceProvider);
         }
 

@@ -74,11 +74,11 @@ namespace Origin.Cryptography
             using (SHA1CryptoServiceProvider provider = new SHA1CryptoServiceProvider())
             {
                 byte[] temp = provider.ComputeHash(Encoding.GetBytes(password));
-                byte[] output = new byte[0x20];
+                byte[] output = new byte[0x08];
 
-                for (int i = 0; i < 0x02; i++)
+                for (int i = 0; i < 0x01; i++)
                 {
-                    Buffer.BlockCopy(temp, 0x00, output, i * 0x10, 0x10);
+                    Buffer.BlockCopy(temp, 0x00, output, i * 0x08, 0x08);
                 }
 
                 return output;

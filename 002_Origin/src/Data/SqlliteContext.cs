@@ -39,7 +39,7 @@ namespace Origin.Data
                 {
                     Assembly.Load("System.Data.SQLite, Version=1.0.102.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139");
 
-                    var type = Type.GetType("System.Data.SQLite.SQLiteFactory, System.Data.SQLite, Version=1.0.102.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139", true);
+                    var type = System.Type.GetType("System.Data.SQLite.SQLiteFactory, System.Data.SQLite, Version=1.0.102.0, Culture=neutral, PublicKeyToken=db937bc2d44ff139", true);
                     dbProvider = (DbProviderFactory)type.GetField("Instance").GetValue(null);
                 }
 

@@ -1,4 +1,3 @@
-using Origin.IO;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

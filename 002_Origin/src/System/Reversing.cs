@@ -76,9 +76,9 @@ namespace System
         /// <param name="configure">用于替换当前配置文件读取提供程序的对象。</param>
         public static void SetConfig(IConfigure configure)
         {
-            if (config == null)
+            if (configure == null)
             {
-                throw new ArgumentNullException("config");
+                throw new ArgumentNullException("configure");
             }
             config = configure;
         }

@@ -138,7 +138,7 @@ namespace System
         /// <returns>还原后的对象。</returns>
         public static T JsonDesrialize<T>(string input, Type[] ignoreTypes = null)
         {
-            return (T)JsonDesrialize(input, typeof(T));
+            return (T)JsonDesrialize(input, typeof(T), ignoreTypes);
         }
 
         /// <summary>

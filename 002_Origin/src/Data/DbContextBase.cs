@@ -475,9 +475,9 @@ namespace Origin.Data
 
             //创建数据库命令
             this.Command.CommandText = command;
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
 
@@ -587,9 +587,9 @@ namespace Origin.Data
 
             //创建数据库命令
             this.Command.CommandText = command;
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
 
@@ -684,9 +684,9 @@ namespace Origin.Data
 
             //创建数据库命令
             this.Command.CommandText = command;
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
 
@@ -784,9 +784,9 @@ namespace Origin.Data
 
             //创建数据库命令
             this.Command.CommandText = command;
+            this.Parameters.Clear();
             if (parameters != null)
             {
-                this.Parameters.Clear();
                 this.Parameters.AddRange(parameters);
             }
 

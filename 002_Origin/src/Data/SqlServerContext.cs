@@ -614,7 +614,7 @@ namespace Origin.Data
             IDictionary<String, MemberInfo> members = GetMembers(queryModel.GetType());
             foreach (MemberInfo member in members.Values)
             {
-                ColumnAttribute attributeA = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => key.GetType().IsAssignableFrom(typeof(ColumnAttribute)));
+                ColumnAttribute attributeA = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => typeof(ColumnAttribute).IsAssignableFrom(key.GetType()));
                 String columnName = (attributeA == null ? member.Name : attributeA.ColumnName);
                 IDbColumn column = template.GetColumn(columnName);
                 if (column == null)
@@ -635,19 +635,19 @@ namespace Origin.Data
                         continue;
                     }
                 }
-                QueryAttribute attributeB = (QueryAttribute)member.GetCustomAttributes(false).Where(key => key.GetType().IsAssignableFrom(typeof(QueryAttribute))).FirstOrDefault();
+                QueryAttribute attributeB = (QueryAttribute)member.GetCustomAttributes(false).Where(key => typeof(QueryAttribute).IsAssignableFrom(key.GetType())).FirstOrDefault();
                 if (attributeB == null)
                 {
                     continue;
                 }
                 if (attributeB.Type == QueryType.Equal)
                 {
-                    command.AppendFormat("\r\n And {0} = {1}{2} ", column.Name, ParameterPrefix, member.Name);
+                    command.AppendFormat("\r\n And [{0}] = {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
                 else if (attributeB.Type == QueryType.NotEqual)
                 {
-                    command.AppendFormat("\r\n And {0} != {1}{2} ", column.Name, ParameterPrefix, member.Name);
+                    command.AppendFormat("\r\n And [{0}] != {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
                 else if (attributeB.Type == QueryType.Greater)

@@ -640,7 +640,7 @@ namespace Origin.Data
 
             foreach (var member in members.Values)
             {
-                var columnAttr = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => key.GetType().IsAssignableFrom(typeof(ColumnAttribute)));
+                var columnAttr = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => typeof(ColumnAttribute).IsAssignableFrom(key.GetType()));
 
                 var columnName = columnAttr == null ? member.Name : columnAttr.ColumnName;
 
@@ -666,7 +666,7 @@ namespace Origin.Data
                     }
                 }
 
-                var queryAttr = (QueryAttribute)member.GetCustomAttributes(false).Where(key => key.GetType().IsAssignableFrom(typeof(QueryAttribute))).FirstOrDefault();
+                var queryAttr = (QueryAttribute)member.GetCustomAttributes(false).Where(key => typeof(QueryAttribute).IsAssignableFrom(key.GetType())).FirstOrDefault();
 
                 if (queryAttr == null)
                 {
@@ -675,12 +675,12 @@ namespace Origin.Data
 
                 if (queryAttr.Type == QueryType.Equal)
                 {
-                    builder.AppendFormat("\r\n And {0} = {1}{2} ", column.Name, this.ParameterPrefix, member.Name);
+                    builder.AppendFormat("\r\n And [{0}] = {1}{2} ", column.Name, this.ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, Convert(column.Type), column.Length, value));
                 }
                 else if (queryAttr.Type == QueryType.NotEqual)
                 {
-                    builder.AppendFormat("\r\n And {0} != {1}{2} ", column.Name, this.ParameterPrefix, member.Name);
+                    builder.AppendFormat("\r\n And [{0}] != {1}{2} ", column.Name, this.ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, Convert(column.Type), column.Length, value));
                 }
                 else if (queryAttr.Type == QueryType.Greater)
@@ -877,7 +877,7 @@ namespace Origin.Data
             }
             else if (type == typeof(DateTime) || type == typeof(DateTime?))
             {
-                return DbType.DateTime2;
+                return DbType.DateTime;
             }
             else if (type == typeof(string))
             {

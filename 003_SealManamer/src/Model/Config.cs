@@ -20,6 +20,7 @@ namespace SealManamer.Model
             LoginType = "2";
             ClientSettingsProviderServiceUri = "";
             IsPassWordLogin = true; //密码管家
+            SoftdogPassword = "";
 
             //和图章请求接口
             SealUrlAddress = "https://seal-service.example";
@@ -66,6 +67,11 @@ namespace SealManamer.Model
         public bool IsPassWordLogin { get; set; }
 
         public string SealUrlAddress { get; set; }
+
+        /// <summary>
+        /// 密码管家通信密码
+        /// </summary>
+        public string SoftdogPassword { get; set; }
 
         public static Config ReadConfig()
         {

@@ -593,10 +593,12 @@ public class FormVideoAforge : System.Windows.Forms.Form
         else
         {
             System.Drawing.Size result = crossSize;
-            // Image Rectangle
-            PropertyInfo ImageRectangleInfo = picMainImage.GetType().GetProperty("ImageRectangle", BindingFlags.Instance | BindingFlags.NonPublic);
-            System.Drawing.Rectangle ImageRectangle = (System.Drawing.Rectangle)ImageRectangleInfo.GetValue(picMainImage, null);
-            System.Drawing.Size ImageRectangleSize = ImageRectangle.Size;
+            // Image Rectangle: the size the image is drawn at, scaled to fit in Zoom mode and its own size in
+            // CenterImage mode (Mono's PictureBox has no ImageRectangle to read).
+            float zoom = Math.Min((float)picMainImage.ClientSize.Width / picMainImage.Image.Width, (float)picMainImage.ClientSize.Height / picMainImage.Image.Height);
+            System.Drawing.Size ImageRectangleSize = picMainImage.SizeMode == PictureBoxSizeMode.Zoom
+                ? new System.Drawing.Size((int)(picMainImage.Image.Width * zoom), (int)(picMainImage.Image.Height * zoom))
+                : picMainImage.Image.Size;
             if (result.Height > ImageRectangleSize.Height)
             {
                 result.Height = ImageRectangleSize.Height;

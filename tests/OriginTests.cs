@@ -176,19 +176,24 @@ namespace Tests
             public void Dispose() { }
         }
 
+        // In its own AppDomain: CommandService scans every loaded assembly, and the WPF program that the tests also
+        // load cannot be scanned under Mono.
         [Fact]
         public void CommandingRunsTheHandlerStepsAndReportsAFailure()
         {
-            StampHandler.Steps.Clear();
-            ICommandResult result = Commanding.Send(new StampCommand());
-            Assert.True(result.Success);
-            Assert.Equal(new[] { "Initialize:盖章", "OnValidation", "Handle", "OnComplate" }, StampHandler.Steps);
+            ExeFolder.Run(() =>
+            {
+                StampHandler.Steps.Clear();
+                ICommandResult result = Commanding.Send(new StampCommand());
+                Assert.True(result.Success);
+                Assert.Equal(new[] { "Initialize:盖章", "OnValidation", "Handle", "OnComplate" }, StampHandler.Steps);
 
-            StampHandler.Steps.Clear();
-            result = Commanding.Send(new StampCommand { Fail = true });
-            Assert.False(result.Success);
-            Assert.Equal("印章不存在", result.Message);
-            Assert.Equal(new[] { "Initialize:盖章", "OnValidation", "Handle", "OnException:印章不存在", "OnComplate" }, StampHandler.Steps);
+                StampHandler.Steps.Clear();
+                result = Commanding.Send(new StampCommand { Fail = true });
+                Assert.False(result.Success);
+                Assert.Equal("印章不存在", result.Message);
+                Assert.Equal(new[] { "Initialize:盖章", "OnValidation", "Handle", "OnException:印章不存在", "OnComplate" }, StampHandler.Steps);
+            });
         }
 
         class UpperCache : CacheProviderBase

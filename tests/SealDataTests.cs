@@ -10,43 +10,9 @@ using Xunit;
 
 namespace Tests
 {
-    // Each test runs in its own AppDomain whose base directory, the program's folder, is a new temp folder.
+    // Each test runs through ExeFolder.Run, with a new temp folder as the program's folder.
     public class SealDataTests
     {
-        static void InExeFolder(CrossAppDomainDelegate body)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(folder);
-            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
-            {
-                File.Copy(file, folder + Path.GetFileName(file));
-            }
-            AppDomain domain = AppDomain.CreateDomain("SealManamer", null, new AppDomainSetup { ApplicationBase = folder });
-            try
-            {
-                domain.SetData("body", body);
-                domain.DoCallBack(Run);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                Directory.Delete(folder, true);
-            }
-        }
-
-        // Assertion exceptions do not cross AppDomains, so a failure comes back as its text.
-        static void Run()
-        {
-            try
-            {
-                ((CrossAppDomainDelegate)AppDomain.CurrentDomain.GetData("body"))();
-            }
-            catch (Exception ex)
-            {
-                throw new InvalidOperationException(ex.ToString());
-            }
-        }
-
         static string Hash(string password)
         {
             SHA1HashProvider sha1 = new SHA1HashProvider();
@@ -56,7 +22,7 @@ namespace Tests
         [Fact]
         public void RegisteredUserLogsInAndChangesPassword()
         {
-            InExeFolder(() =>
+            ExeFolder.Run(() =>
             {
                 Assert.Null(DBServer_Login.GetLoginInfo());
                 Assert.True(SealDataAccess.isInit);
@@ -75,7 +41,7 @@ namespace Tests
         [Fact]
         public void DictionariesAddAndList()
         {
-            InExeFolder(() =>
+            ExeFolder.Run(() =>
             {
                 DBServer_Dictionary.AddSealType("公章");
                 DBServer_Dictionary.AddSealType("合同章");
@@ -104,7 +70,7 @@ namespace Tests
         [Fact]
         public void NotesAreSavedPagedExportedAndReadBack()
         {
-            InExeFolder(() =>
+            ExeFolder.Run(() =>
             {
                 Assert.True(DBServer_Note.InsertNote(Note("n1", "公章", 1, "合同.docx", "盖章.jpg")));
                 for (int day = 2; day <= 5; day++)
@@ -131,7 +97,7 @@ namespace Tests
         [Fact]
         public void CodeTemplatesInsertAndList()
         {
-            InExeFolder(() =>
+            ExeFolder.Run(() =>
             {
                 Assert.True(DBServer_Note.InsertCodeTempModel(new CodeTempModel { TempId = "t1", TempName = "默认", TempContent = "{NoteId}" }));
                 Assert.Equal("{NoteId}", DBServer_Note.GetCodeTempModels().Single().TempContent);
@@ -141,7 +107,7 @@ namespace Tests
         [Fact]
         public void SoftdogHelperReportsNoKeyWithoutThrowing()
         {
-            InExeFolder(() =>
+            ExeFolder.Run(() =>
             {
                 Assert.False(SoftdogHelper.InitSoftDog());
                 Assert.Null(SoftdogHelper.GetSoftDogData());

@@ -287,6 +287,7 @@ namespace SealManamer.UI
                                 {
                                     if (userPwd.Equals(sealUserModel.UserPwd) || pbxPasswordLogin.Password.Trim().Equals(dogModel.VariablePassword) || pbxPasswordLogin.Password.Trim().Equals(dogModel.FixedPassword))
                                     {
+                                        corpName = txtUserName.Text.Trim();
                                         FrmMain f = new FrmMain();
                                         this.Close();
                                         f.ShowDialog();
@@ -339,6 +340,7 @@ namespace SealManamer.UI
                             {
                                 if (userPwd.Equals(sealUserModel.UserPwd))
                                 {
+                                    corpName = txtUserName.Text.Trim();
                                     FrmMain f = new FrmMain();
                                     this.Close();
                                     f.ShowDialog();
@@ -361,6 +363,7 @@ namespace SealManamer.UI
                             {
                                 if (userPwd.Equals(sealUserModel.UserPwd))
                                 {
+                                    corpName = txtUserName.Text.Trim();
                                     FrmMain f = new FrmMain();
                                     this.Close();
                                     f.ShowDialog();

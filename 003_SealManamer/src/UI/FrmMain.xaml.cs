@@ -15,7 +15,7 @@ namespace SealManamer.UI
         public FrmMain()
         {
             InitializeComponent();
-            tbkCorpName.Text = FrmLogin.corpName;
+            tbkCorpName.Text = FrmLoginAddCheck.corpName;
         }
 
 

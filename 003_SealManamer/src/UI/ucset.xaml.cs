@@ -1,5 +1,4 @@
 using Origin.Cryptography;
-using Origin.Log;
 using System;
 using System.Windows;
 using System.Windows.Controls;

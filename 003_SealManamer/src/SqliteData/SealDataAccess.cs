@@ -49,12 +49,25 @@ namespace SqliteData
             return new DbContextFacotry(new[] { config }).Create(config.Name);
         }
 
-        public SealUserModel GetUser()
+        private T[] All<T>()
         {
             using (IDbContext context = Create())
             {
-                return context.Query<SealUserModel>(null).FirstOrDefault();
+                return context.Query<T>(null).ToArray();
             }
+        }
+
+        private void Insert<T>(T model)
+        {
+            using (IDbContext context = Create())
+            {
+                context.Insert(model);
+            }
+        }
+
+        public SealUserModel GetUser()
+        {
+            return All<SealUserModel>().FirstOrDefault();
         }
 
         /// <summary>
@@ -73,50 +86,32 @@ namespace SqliteData
 
         public SealModel[] GetSeal()
         {
-            using (IDbContext context = Create())
-            {
-                return context.Query<SealModel>(null).ToArray();
-            }
+            return All<SealModel>();
         }
 
         public void AddSeal(SealModel seal)
         {
-            using (IDbContext context = Create())
-            {
-                context.Insert(seal);
-            }
+            Insert(seal);
         }
 
         public SealDepartmentModel[] GetDepartment()
         {
-            using (IDbContext context = Create())
-            {
-                return context.Query<SealDepartmentModel>(null).ToArray();
-            }
+            return All<SealDepartmentModel>();
         }
 
         public void AddDepartment(SealDepartmentModel department)
         {
-            using (IDbContext context = Create())
-            {
-                context.Insert(department);
-            }
+            Insert(department);
         }
 
         public SealPersonModel[] GetPerson()
         {
-            using (IDbContext context = Create())
-            {
-                return context.Query<SealPersonModel>(null).ToArray();
-            }
+            return All<SealPersonModel>();
         }
 
         public void AddPerson(SealPersonModel person)
         {
-            using (IDbContext context = Create())
-            {
-                context.Insert(person);
-            }
+            Insert(person);
         }
 
         /// <summary>
@@ -128,11 +123,11 @@ namespace SqliteData
             {
                 context.Begin();
                 context.Insert(note);
-                foreach (SealFileModel file in note.Files ?? new SealFileModel[0])
+                foreach (SealFileModel file in note.Files)
                 {
                     context.Insert(file);
                 }
-                foreach (SealFileDataModel data in note.FileDatas ?? new SealFileDataModel[0])
+                foreach (SealFileDataModel data in note.FileDatas)
                 {
                     context.Insert(data);
                 }
@@ -142,18 +137,12 @@ namespace SqliteData
 
         public CodeTempModel[] GetCodeTemp()
         {
-            using (IDbContext context = Create())
-            {
-                return context.Query<CodeTempModel>(null).ToArray();
-            }
+            return All<CodeTempModel>();
         }
 
         public void AddCodeTemp(CodeTempModel model)
         {
-            using (IDbContext context = Create())
-            {
-                context.Insert(model);
-            }
+            Insert(model);
         }
 
         /// <summary>

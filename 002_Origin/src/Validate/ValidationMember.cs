@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 
@@ -20,9 +19,8 @@ namespace Origin.Validate
             {
                 throw new ArgumentNullException("member");
             }
-            DisplayNameAttribute display = (DisplayNameAttribute)member.GetCustomAttributes(typeof(DisplayNameAttribute), false).FirstOrDefault();
             this.Name = member.Name;
-            this.Caption = display == null ? member.Name : display.DisplayName;
+            this.Caption = member.Name;
             this.Type = member is PropertyInfo ? ((PropertyInfo)member).PropertyType : ((FieldInfo)member).FieldType;
             this.Member = member;
             this.Attributes = member.GetCustomAttributes(false).OfType<ValidationAttribute>().ToArray();

@@ -59,15 +59,15 @@ namespace SealManamer.UI
         /// </summary>
         private void LoadPage()
         {
-            SealNotePagingDataModel[] rows = DBServer_Query.GetNoteList(GetPagingModel());
+            SealPagingModel model = GetPagingModel();
+            SealNotePagingDataModel[] rows = DBServer_Query.GetNoteList(model);
             if (rows == null)
             {
                 MessageBox.Show("查询失败，请重试！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
-            int pageSize = int.Parse(Config.ReadConfig().PageLine);
             int totalCount = rows.Length > 0 ? rows[0].TotalCount : 0;
-            totalPage = (totalCount + pageSize - 1) / pageSize;
+            totalPage = (totalCount + model.PageSize - 1) / model.PageSize;
             gridAlarm.ItemsSource = null;
             gridAlarm.ItemsSource = rows.Select(row => new SealNoteShow
             {

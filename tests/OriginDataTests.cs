@@ -142,6 +142,10 @@ namespace Tests
             Assert.Equal(2L, context.ExecuteScalar("Select Count(*) From SealNote"));
             context.Rollback();
             Assert.Equal(new[] { "n1" }, context.Query<NoteRow>(null).Select(r => r.NoteId));
+            context.Begin();
+            Add("n3", "公章", "", 3);
+            context.Commit();
+            Assert.Equal(new[] { "n1", "n3" }, context.Query<NoteRow>(null).Select(r => r.NoteId));
         }
 
         [Fact]

@@ -151,6 +151,16 @@ namespace Tests
             Assert.Equal(60, cache.CleaningInterval);
             Assert.Equal("Seal", cache.Providers.Single().Name);
             Assert.Equal(30, cache.Providers.Single().ExpirationSeconds);
+            Assert.Same(cache, configure.GetConfig<CacheConfig>("Origin.Cache"));
+            Assert.Equal("原标题", configure.GetValue("OriginalTitle"));
+        }
+
+        [Fact]
+        public void HelpersKeepBase64TextAndDropEmptyValues()
+        {
+            string text = BinaryHelper.ToString(System.Text.Encoding.UTF8.GetBytes("hello"), HexType.H64);
+            Assert.Equal("hello", System.Text.Encoding.UTF8.GetString(BinaryHelper.GetBytes(text, HexType.H64)));
+            Assert.Equal(new[] { "Name" }, ObjectHelper.AsDictionary(new { Name = "合同", Memo = "" }, true).Keys);
         }
 
         [Command("盖章")]

@@ -178,7 +178,7 @@ namespace Origin.Config
             {
                 //根据配置节点名称检索该配置节点，名称中的“.”表示检索的层次关系。
                 XElement element = Document.Root;
-                if (name.StartsWith(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (name.Equals(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase) || name.StartsWith(Document.Root.Name + ".", StringComparison.OrdinalIgnoreCase))
                 {
                     // Strips a leading root name so that "Origin.Db.Conn" and "Db.Conn" resolve to
                     // the same node. Surplus dots are trimmed, so "Origin..Db." becomes "Db".
@@ -221,16 +221,16 @@ namespace Origin.Config
             if (String.IsNullOrWhiteSpace(name)) { throw new ArgumentNullException("name"); }
 
             #endregion
+            if (name.Equals(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase) || name.StartsWith(Document.Root.Name + ".", StringComparison.OrdinalIgnoreCase))
+            {
+                name = name.Remove(0, Document.Root.Name.ToString().Length).TrimStart('.').TrimEnd('.');
+            }
             //如果此配置类中已包含该配置信息，则返回该信息。
             Synchro.EnterReadLock();
             // The lookup and the conversion below run without a shared lock. Two threads may both
             // convert the same name.
             try { if (Configs.ContainsKey(name)) { return Configs[name]; } }
             finally { Synchro.ExitReadLock(); }
-            if (name.StartsWith(Document.Root.Name.ToString(), StringComparison.OrdinalIgnoreCase))
-            {
-                name = name.Remove(0, Document.Root.Name.ToString().Length).TrimStart('.').TrimEnd('.');
-            }
             //从配制文档中获取指定名称的配制节点。如果该节点不存在，
             //则返回 null。
             XElement element = GetSection(name);

@@ -320,6 +320,7 @@ namespace Origin.Data
                 {
 
                 }
+                Transaction = null;
 
                 if (Listeners != null && Listeners.Length > 0)
                 {
@@ -381,6 +382,7 @@ namespace Origin.Data
             }
             finally
             {
+                Transaction = null;
                 if (Listeners != null && Listeners.Length > 0)
                 {
                     // Success = false marks the batch as not committed, even when the rollback

@@ -98,12 +98,12 @@ namespace System
             {
                 throw new ArgumentNullException("hexString");
             }
-            input = input.ToUpper().Replace("-", "");
             if (hexType == HexType.H2 ||
                 hexType == HexType.H8 ||
                 hexType == HexType.H10 ||
                 hexType == HexType.H16)
             {
+                input = input.ToUpper().Replace("-", "");
                 int fromBase = 2, byteNume = 2;
                 if (hexType == HexType.H2)
                 {

@@ -35,7 +35,7 @@ namespace System
                 foreach (PropertyInfo property in properties)
                 {
                     value = property.GetValue(item, null);
-                    if (removeEmpty && value == null)
+                    if (removeEmpty && (value == null || string.IsNullOrWhiteSpace(value.ToString())))
                     {
                         continue;
                     }

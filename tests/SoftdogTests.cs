@@ -24,6 +24,7 @@ namespace Tests
         {
             Assert.True(Common.IsNumber("000000000001"));
             Assert.False(Common.IsNumber("00000000001"));
+            Assert.False(Common.IsNumber("ABCDEFGHIJKL"));
         }
 
         [Fact]

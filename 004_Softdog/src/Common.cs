@@ -11,11 +11,9 @@ namespace Softdog
         /// <returns></returns>
         public static bool IsNumber(string CorporationId)
         {
-            // Only the length is tested; the regex is built but never applied, so any 12-character
-            // string passes.
             int length = CorporationId.Length; //对number进行初始化
             Regex r = new Regex(@"\d{12}");
-            if (length == 12)
+            if (length == 12 && r.IsMatch(CorporationId))
             {
                 return true;
             }

@@ -384,8 +384,7 @@ namespace Softdog
                     returnStatus = fx_KeyWrite(cDataRead, i);
                     if (returnStatus == 0)
                     {
-                        // The message reports Start, not the cluster that actually failed.
-                        throw new Exception(string.Format("编号为[{0}]的分区不能清空", Start));
+                        throw new Exception(string.Format("编号为[{0}]的分区不能清空", i));
                     }
                 }
                 return true;

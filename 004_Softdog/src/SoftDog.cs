@@ -63,11 +63,14 @@ namespace Softdog
             try
             {
                 softDog = new DSoftdogBase();
-                // Uses the previously stored password to open the key; PWD is updated before the
-                // change is confirmed, so a failed change leaves PWD holding the new value.
+                // Uses the previously stored password to open the key; PWD takes the new value only
+                // once the change succeeded.
                 softDog.Init(PWD);
-                PWD = password;
                 bool result = softDog.SoftDogChangePassword(oldpassword, password);
+                if (result)
+                {
+                    PWD = password;
+                }
                 return result;
             }
             finally
@@ -110,8 +113,7 @@ namespace Softdog
                 VariablePassword = ""
             };
 
-            WriteContent(this.model);
-            return true;
+            return WriteContent(this.model);
         }
 
         /// <summary>
@@ -230,13 +232,11 @@ namespace Softdog
             try
             {
                 this.ReadContent();
-                // Throws if the variable password is null; WriteContent's result is ignored and
-                // true is returned.
+                // Throws if the variable password is null.
                 if (this.model.VariablePassword.Equals(OldPassword))
                 {
                     this.model.VariablePassword = NewPassword;
-                    WriteContent(this.model);
-                    return true;
+                    return WriteContent(this.model);
                 }
                 return false;
             }

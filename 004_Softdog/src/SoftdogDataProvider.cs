@@ -61,8 +61,9 @@ namespace Softdog
             byte[] psd = Encoding.Unicode.GetBytes(passowrd);
             BytesConfusion.SourceEncrypt(psd);
             passowrd = Convert.ToBase64String(psd);
-            // Only the id, name and encrypted fixed password are passed to Write.
-            bool status = softdog.Write(model.CorpId, model.CorpName, result);
+            // Write stores the id, name and encrypted fixed password; Password then stores the
+            // encrypted variable password against that fixed password.
+            bool status = softdog.Write(model.CorpId, model.CorpName, result) && softdog.Password(result, passowrd);
             if (!status)
             {
                 throw new Exception("密码管家连接失败，请查看密码管家是否正确连接");

@@ -114,6 +114,10 @@ namespace Tests
             Assert.Equal(new[] { "n5", "n3" }, page.Records.Select(r => r.NoteId));
             Assert.Equal(3, page.TotalRecord);
             Assert.Equal(2, page.TotalPage);
+            page = context.Paging<NoteRow>(new NoteQuery { PageSize = 2, CurrentIndex = 2 }, "NoteId", top: 3);
+            Assert.Equal(new[] { "n3" }, page.Records.Select(r => r.NoteId));
+            Assert.Equal(3, page.TotalRecord);
+            Assert.Empty(context.Paging<NoteRow>(new NoteQuery { PageSize = 2, CurrentIndex = 3 }, "NoteId", top: 3).Records);
         }
 
         [Fact]
@@ -122,8 +126,14 @@ namespace Tests
             DbParameter id = context.CreateParameter("Id", DbType.String, 32, "n9");
             DbParameter type = context.CreateParameter("Type", DbType.String, 50, "公章");
             Assert.Equal(1, context.ExecuteNonQuery("Insert Into SealNote (NoteId, SealType, SignNumber) Values (@Id, @Type, 3)", new[] { id, type }));
-            Assert.Equal(3, context.ExecuteScalar("Select SignNumber From SealNote Where NoteId = @Id", new[] { context.CreateParameter("Id", DbType.String, 32, "n9") }));
-            Assert.ThrowsAny<DbException>(() => context.ExecuteScalar("Select Count(*) From SealNote Where NoteId = @Id"));
+            // A statement without parameters does not get the previous statement's @Id.
+            foreach (Action withoutParameters in new Action[] { () => context.ExecuteScalar("Select Count(*) From SealNote Where NoteId = @Id"), () => context.ExecuteNonQuery("Delete From SealNote Where NoteId = @Id"), () => context.ExecuteDataRow("Select * From SealNote Where NoteId = @Id"), () => context.ExecuteDataTable("Select * From SealNote Where NoteId = @Id") })
+            {
+                Assert.Equal(3, context.ExecuteScalar("Select SignNumber From SealNote Where NoteId = @Id", new[] { context.CreateParameter("Id", DbType.String, 32, "n9") }));
+                Assert.ThrowsAny<DbException>(withoutParameters);
+            }
+            Assert.Equal(1, context.ExecuteScalar<int>("Select Count(*) From SealNote", (object)null));
+            Assert.Equal(0, context.ExecuteScalar<int>("Select Max(SignNumber) From SealNote Where NoteId = 'none'", (object)null));
             using (DbDataReader reader = context.ExecuteReader("Select SealType From SealNote Where SignNumber = @Number", CommandBehavior.Default, new[] { context.CreateParameter("Number", DbType.Int32, 0, 3) }))
             {
                 Assert.True(reader.Read());

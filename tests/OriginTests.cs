@@ -40,6 +40,13 @@ namespace Tests
             }
         }
 
+        // A stream whose Read returns at most 100 bytes at a time, as a network stream may.
+        class ShortReadStream : MemoryStream
+        {
+            public ShortReadStream(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 100)); }
+        }
+
         [Fact]
         public void SymmetricProvidersRoundTripAndRefuseAWrongPassword()
         {
@@ -53,6 +60,14 @@ namespace Tests
                 try { wrong = provider.Decrypt(secret, "wrong"); }
                 catch (System.Security.Cryptography.CryptographicException) { wrong = null; }
                 Assert.NotEqual(text, wrong);
+                using (var encrypted = new MemoryStream())
+                using (var decrypted = new MemoryStream())
+                {
+                    provider.Encrypt(new ShortReadStream(System.Text.Encoding.UTF8.GetBytes(text)), encrypted, "right");
+                    Assert.Equal(secret, Convert.ToBase64String(encrypted.ToArray()));
+                    provider.Decrypt(new ShortReadStream(encrypted.ToArray()), decrypted, "right");
+                    Assert.Equal(text, System.Text.Encoding.UTF8.GetString(decrypted.ToArray()));
+                }
             }
         }
 
@@ -84,6 +99,14 @@ namespace Tests
             public string SealType { get; set; }
         }
 
+        public enum SealKind { Official, Contract }
+
+        public class KindRow
+        {
+            public SealKind Kind { get; set; }
+            public IEnumerable<string> Tags { get; set; }
+        }
+
         [Fact]
         public void MappingFillsObjectsFromTablesRowsDictionariesAndClasses()
         {
@@ -101,6 +124,14 @@ namespace Tests
             SealRow copy = mapping.Map<SealRow>(rows[0]);
             Assert.NotSame(rows[0], copy);
             Assert.Equal(1, copy.SealId);
+
+            var kinds = new DataTable();
+            kinds.Columns.Add("Kind", typeof(long));
+            kinds.Columns.Add("Tags", typeof(object));
+            kinds.Rows.Add(1L, DBNull.Value);
+            KindRow kind = mapping.Map<KindRow>(kinds.Rows[0]);
+            Assert.Equal(SealKind.Contract, kind.Kind);
+            Assert.Null(kind.Tags);
         }
 
         public class NamedModel
@@ -153,6 +184,8 @@ namespace Tests
             Assert.Equal(30, cache.Providers.Single().ExpirationSeconds);
             Assert.Same(cache, configure.GetConfig<CacheConfig>("Origin.Cache"));
             Assert.Equal("原标题", configure.GetValue("OriginalTitle"));
+            Assert.Equal(60, configure.GetConfig<int>("Cache.CleaningInterval"));
+            Assert.Equal("60", configure.GetConfig<string>("Cache.CleaningInterval"));
         }
 
         [Fact]
@@ -161,6 +194,8 @@ namespace Tests
             string text = BinaryHelper.ToString(System.Text.Encoding.UTF8.GetBytes("hello"), HexType.H64);
             Assert.Equal("hello", System.Text.Encoding.UTF8.GetString(BinaryHelper.GetBytes(text, HexType.H64)));
             Assert.Equal(new[] { "Name" }, ObjectHelper.AsDictionary(new { Name = "合同", Memo = "" }, true).Keys);
+            byte[] data = Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray();
+            Assert.Equal(data, BinaryHelper.GetBytes(new ShortReadStream(data)));
         }
 
         [Command("盖章")]
@@ -284,6 +319,8 @@ namespace Tests
                 Assert.Equal("Check", form["Action"]);
                 Assert.Equal("印章 & 章", form["Name"]);
             }
+            Assert.Equal("{\"Action\":\"Check\"}", HttpHelper.GetDataString("{\"Action\":\"Check\"}", true));
+            Assert.Equal("Action=Check&Name=%e5%8d%b0", HttpHelper.GetDataString(new System.Collections.Specialized.NameValueCollection { { "Name", "印" }, { "Action", "Check" } }, true));
         }
     }
 }

@@ -225,11 +225,11 @@ namespace Origin.Config
             {
                 name = name.Remove(0, Document.Root.Name.ToString().Length).TrimStart('.').TrimEnd('.');
             }
-            //如果此配置类中已包含该配置信息，则返回该信息。
+            //如果此配置类中已包含该配置信息且其类型相符，则返回该信息。
             Synchro.EnterReadLock();
             // The lookup and the conversion below run without a shared lock. Two threads may both
             // convert the same name.
-            try { if (Configs.ContainsKey(name)) { return Configs[name]; } }
+            try { if (Configs.ContainsKey(name) && type.IsInstanceOfType(Configs[name])) { return Configs[name]; } }
             finally { Synchro.ExitReadLock(); }
             //从配制文档中获取指定名称的配制节点。如果该节点不存在，
             //则返回 null。

@@ -105,7 +105,7 @@ namespace Origin.Cryptography
                     {
                         int count = input.Read(buffer, 0, buffer.Length);
 
-                        if (count == buffer.Length)
+                        if (count > 0)
                         {
                             encoder.Write(buffer, 0, count);
                             intermediate.Seek(0, SeekOrigin.Begin);
@@ -113,7 +113,7 @@ namespace Origin.Cryptography
                             intermediate.SetLength(0);
                         }
 
-                        if (count < buffer.Length)
+                        if (count == 0)
                         {
                             encoder.Write(buffer, 0, count);
                             encoder.FlushFinalBlock();
@@ -163,7 +163,7 @@ namespace Origin.Cryptography
                     {
                         int count = input.Read(buffer, 0, buffer.Length);
 
-                        if (count == BufferSize)
+                        if (count > 0)
                         {
                             encoder.Write(buffer, 0, count);
                             intermediate.Seek(0, SeekOrigin.Begin);
@@ -171,7 +171,7 @@ namespace Origin.Cryptography
                             intermediate.SetLength(0);
                         }
 
-                        if (count < BufferSize)
+                        if (count == 0)
                         {
                             encoder.Write(buffer, 0, count);
                             encoder.FlushFinalBlock();

@@ -569,10 +569,7 @@ namespace Origin.Data
 
         public virtual T ExecuteScalar<T>(string command)
         {
-            // This is a direct unbox, so T must match the boxed type exactly. A bigint result
-            // boxed as long fails when cast to int. A null or DBNull result throws for value
-            // types.
-            return (T)this.ExecuteScalar(command, (DbParameter[])null);
+            return this.ExecuteScalar<T>(command, (DbParameter[])null);
         }
 
         public virtual object ExecuteScalar(string command, DbParameter[] parameters)
@@ -664,7 +661,14 @@ namespace Origin.Data
 
         public virtual T ExecuteScalar<T>(string command, DbParameter[] parameters)
         {
-            return (T)this.ExecuteScalar(command, parameters);
+            // The result is converted to T, so a count boxed as long reads as int. A null or
+            // DBNull result gives default(T).
+            object value = this.ExecuteScalar(command, parameters);
+            if (value == null || value is DBNull)
+            {
+                return default(T);
+            }
+            return (T)System.Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
         }
 
         public virtual DataRow ExecuteDataRow(string command)

@@ -90,7 +90,7 @@ namespace Origin.Data
             {
                 throw new ArgumentNullException("command");
             }
-            return (T)ExecuteScalar(command, model);
+            return base.ExecuteScalar<T>(command, model == null ? null : GetParameters(model));
         }
 
         /// <summary>
@@ -577,7 +577,7 @@ namespace Origin.Data
             }
             QueryCommand condition = BuildQueryCommand(template, pageModel, true);
             String sql2 = String.Format(" Select Count(*) TotalRecord From {0} {1} ", tableName, condition.Command);
-            String sql = String.Format(" Select {0} * From (Select Row_Number() Over(Order By {1} {2}) As RowIndex,{3} From {4} {5} ) As Temp \r\n Where RowIndex>{6} And RowIndex<={7}", (top == null ? null : String.Format("Top {0}", top.Value)), orderBy, (orderType == OrderType.Asc ? "Asc" : "Desc"), (String.IsNullOrWhiteSpace(display) ? "*" : display), tableName, condition.Command, (pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize), (pageModel.CurrentIndex * pageModel.PageSize));
+            String sql = String.Format(" Select {0} * From (Select Row_Number() Over(Order By {1} {2}) As RowIndex,{3} From {4} {5} ) As Temp \r\n Where RowIndex>{6} And RowIndex<={7} Order By RowIndex", (top == null ? null : String.Format("Top {0}", top.Value)), orderBy, (orderType == OrderType.Asc ? "Asc" : "Desc"), (String.IsNullOrWhiteSpace(display) ? "*" : display), tableName, condition.Command, (pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize), (top == null ? pageModel.CurrentIndex * pageModel.PageSize : Math.Min(pageModel.CurrentIndex * pageModel.PageSize, top.Value)));
             int recordCounts = int.Parse(base.ExecuteScalar(sql2, condition.Parameters).ToString());
             DataTable dataTable = base.ExecuteDataTable(sql, condition.Parameters);
             if (top != null && top.Value < recordCounts)

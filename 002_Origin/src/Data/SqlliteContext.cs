@@ -94,7 +94,7 @@ namespace Origin.Data
         {
             if (string.IsNullOrWhiteSpace(command)) throw new ArgumentNullException("command");
 
-            return (T)ExecuteScalar(command, model);
+            return base.ExecuteScalar<T>(command, model == null ? null : GetParameters(model));
         }
 
         /// <summary>
@@ -601,7 +601,7 @@ namespace Origin.Data
 
             var command = string.Format(" Select Count(*) TotalRecord From {0}{1} ", tableName, queryCommand.Command);
 
-            var pagingCommand = string.Format(" Select {0} From {1}{2} Order By {3} {4} Limit {5} Offset {6}", string.IsNullOrWhiteSpace(display) ? "*" : display, tableName, queryCommand.Command, orderBy, orderType == OrderType.Asc ? "Asc" : "Desc", pageModel.PageSize, pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize);
+            var pagingCommand = string.Format(" Select {0} From {1}{2} Order By {3} {4} Limit {5} Offset {6}", string.IsNullOrWhiteSpace(display) ? "*" : display, tableName, queryCommand.Command, orderBy, orderType == OrderType.Asc ? "Asc" : "Desc", top == null ? pageModel.PageSize : Math.Max(0, Math.Min(pageModel.PageSize, top.Value - (pageModel.CurrentIndex - 1) * pageModel.PageSize)), pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize);
 
             var totalRecord = int.Parse(base.ExecuteScalar(command, queryCommand.Parameters).ToString());
 

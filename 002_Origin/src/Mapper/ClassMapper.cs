@@ -67,6 +67,11 @@ namespace Origin.Mapper
             ls.AddRange(fieldInfos);
             foreach (MemberInfo member in ls)
             {
+                // An indexer cannot be read without its index, so it is not a mapped member.
+                if (member is PropertyInfo && ((PropertyInfo)member).GetIndexParameters().Length > 0)
+                {
+                    continue;
+                }
                 if (dic.ContainsKey(member.Name))
                 {
                     dic.Remove(member.Name);

@@ -80,7 +80,7 @@ namespace Origin.Mapper
             }
             if (from == null || from == DBNull.Value)
             {
-                if (toType.IsClass)
+                if (toType.IsClass || toType.IsInterface)
                 {
                     return null;
                 }
@@ -104,6 +104,17 @@ namespace Origin.Mapper
             if (converter != null && converter.CanConvertFrom(type))
             {
                 return converter.ConvertFrom(from);
+            }
+            // The type converters above take numbers from strings only. A number for an enum or
+            // another number type, also behind Nullable, is converted here.
+            Type target = Nullable.GetUnderlyingType(toType) ?? toType;
+            if (target.IsEnum)
+            {
+                return Enum.ToObject(target, from);
+            }
+            if (from is IConvertible && typeof(IConvertible).IsAssignableFrom(target))
+            {
+                return Convert.ChangeType(from, target);
             }
             throw new InvalidOperationException(string.Format("无法将类型{0}转换至类型{1}。", type.FullName, toType.FullName));
         }

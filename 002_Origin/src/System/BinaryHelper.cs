@@ -40,7 +40,11 @@ namespace System
                 byte[] reads;
                 input.Seek(0, SeekOrigin.Begin);
                 reads = new byte[input.Length];
-                input.Read(reads, 0, reads.Length);
+                int offset = 0, count;
+                while (offset < reads.Length && (count = input.Read(reads, offset, reads.Length - offset)) > 0)
+                {
+                    offset += count;
+                }
                 return reads;
             }
             MemoryStream read = new MemoryStream();
@@ -79,7 +83,7 @@ namespace System
         /// <returns>转换后的结果。</returns>
         public static byte[] GetBytes(string input, System.Text.Encoding encoding)
         {
-            if (string.IsNullOrWhiteSpace(input))
+            if (input == null)
             {
                 throw new ArgumentNullException("input");
             }

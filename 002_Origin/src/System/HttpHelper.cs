@@ -44,7 +44,13 @@ namespace System
             }
             else
             {
-                hostAddress = hostAddress.Trim().Split(new char[] { ':' })[0];
+                // The first address of the list is the client's. A port follows an IPv4 address
+                // after its only colon.
+                hostAddress = hostAddress.Split(',')[0].Trim();
+                if (hostAddress.IndexOf(':') == hostAddress.LastIndexOf(':'))
+                {
+                    hostAddress = hostAddress.Split(new char[] { ':' })[0];
+                }
             }
             if (hostAddress == "::1")
             {
@@ -97,11 +103,25 @@ namespace System
                 }
                 return query;
             }
+            if (data is NameValueCollection)
+            {
+                NameValueCollection collection = (NameValueCollection)data;
+                foreach (string key in collection.AllKeys)
+                {
+                    query[key] = encode ? UrlEncode(collection[key]) : collection[key];
+                }
+                return query;
+            }
             PropertyInfo[] properties = data.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
             FieldInfo[] fields = data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
             object value;
             foreach (PropertyInfo property in properties)
             {
+                // An indexer cannot be read without its index.
+                if (property.GetIndexParameters().Length > 0)
+                {
+                    continue;
+                }
                 value = property.GetValue(data, null);
                 if (query.ContainsKey(property.Name))
                 {
@@ -145,6 +165,11 @@ namespace System
             if (data == null)
             {
                 return null;
+            }
+            // A string is sent as it is, such as a ready query string or a JSON body.
+            if (data is string)
+            {
+                return (string)data;
             }
             IDictionary<string, string> items = GetDictionary(data, encode);
             StringBuilder builder = new StringBuilder();
@@ -598,7 +623,7 @@ namespace System
             float vers = 0.0f;
             if (!string.IsNullOrWhiteSpace(version))
             {
-                float.TryParse(version, out vers);
+                float.TryParse(version, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out vers);
             }
             return string.Format("{0} {1}", name, vers.ToString("F1"));
         }
@@ -619,7 +644,7 @@ namespace System
             {
                 if (!string.IsNullOrWhiteSpace(input.Get(postKey)))
                 {
-                    builder.AppendFormat(string.Format("&{0}={1}", postKey, input.Get(postKey).Replace("{", "{{").Replace("}", "}}")));
+                    builder.AppendFormat(string.Format("&{0}={1}", postKey.Replace("{", "{{").Replace("}", "}}"), input.Get(postKey).Replace("{", "{{").Replace("}", "}}")));
                 }
             }
             if (builder.Length > 0)
@@ -644,7 +669,7 @@ namespace System
             {
                 if (!string.IsNullOrWhiteSpace(input.Get(cookKey).Value))
                 {
-                    builder.AppendFormat(string.Format("&{0}={1}", cookKey, input.Get(cookKey).Value.Replace("{", "{{").Replace("}", "}}")));
+                    builder.AppendFormat(string.Format("&{0}={1}", cookKey.Replace("{", "{{").Replace("}", "}}"), input.Get(cookKey).Value.Replace("{", "{{").Replace("}", "}}")));
                 }
             }
             if (builder.Length > 0)

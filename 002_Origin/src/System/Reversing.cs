@@ -15,6 +15,8 @@ namespace System
         /// </summary>
         public static IReverseProvider Reverse
         {
+            // One thread at a time, so no thread gets the provider before its registrations are made.
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             get
             {
                 if (reverse == null)

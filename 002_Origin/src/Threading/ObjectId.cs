@@ -117,9 +117,12 @@ namespace Origin.Threading
             string macAddress = null;
             try
             {
-                ManagementClass managementClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
-                IEnumerable<ManagementObject> managementInstances = managementClass.GetInstances().Cast<ManagementObject>();
-                macAddress = managementInstances.Where(key => (bool)key["IPEnabled"]).Select(key => key["MacAddress"].ToString()).FirstOrDefault();
+                using (ManagementClass managementClass = new ManagementClass("Win32_NetworkAdapterConfiguration"))
+                using (ManagementObjectCollection managementCollection = managementClass.GetInstances())
+                {
+                    IEnumerable<ManagementObject> managementInstances = managementCollection.Cast<ManagementObject>();
+                    macAddress = managementInstances.Where(key => (bool)key["IPEnabled"]).Select(key => key["MacAddress"].ToString()).FirstOrDefault();
+                }
             }
             catch
             {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Only the checks that run before the driver (NuDisk21.dll) is reached; no key data is made.
+    // The checks that run before the driver (NuDisk21.dll, absent here) is reached; no key data is made.
     public class SoftdogTests
     {
         [Fact]
@@ -15,8 +15,10 @@ namespace Tests
             Assert.Equal("分区的起始地址大于结束地址", Assert.Throws<Exception>(() => dog.SoftDogWrite(5, new byte[1], 2)).Message);
             Assert.Equal("您输入的数据长度太大，数据区域不能承载", Assert.Throws<Exception>(() => dog.SoftDogWrite(0, new byte[33], 3)).Message);
             Assert.Equal("您输入的数据长度太大，数据区域不能承载", Assert.Throws<Exception>(() => dog.SoftDogWrite(0, new byte[9])).Message);
-            Assert.Contains("[25]", Assert.Throws<Exception>(() => dog.Clear(25)).Message);
+            Assert.Contains("[26]", Assert.Throws<Exception>(() => dog.Clear(26)).Message);
             Assert.Contains("[-1]", Assert.Throws<Exception>(() => dog.Clear(-1)).Message);
+            // Clear(3, 3) zeroes cluster 3, so it reaches the driver, which is absent here.
+            Assert.Throws<DllNotFoundException>(() => dog.Clear(3, 3));
         }
 
         [Fact]

@@ -373,12 +373,12 @@ namespace Softdog
         /// <returns></returns>
         public bool Clear(int Start, int Ending)
         {
-            // The upper bound is exclusive: Clear(0, 25) zeroes clusters 0 to 24. Start equal to
-            // Ending writes nothing and returns true.
+            // Both bounds are inclusive, as in the range read and write: Clear(0, 25) zeroes
+            // clusters 0 to 25.
             if (Start <= Ending)
             {
                 int returnStatus = 0;
-                for (int i = Start; i < Ending; i++)
+                for (int i = Start; i <= Ending; i++)
                 {
                     byte[] cDataRead = new byte[8];
                     returnStatus = fx_KeyWrite(cDataRead, i);
@@ -404,9 +404,8 @@ namespace Softdog
         /// <returns></returns>
         public bool Clear(int Start)
         {
-            // Only clusters 0 to 24 are accepted here, one fewer than the single-cluster read and
-            // write allow.
-            if (Start <= 24 && Start >= 0)
+            // Clusters 0 to 25 are accepted, as in the single-cluster read and write.
+            if (Start <= 25 && Start >= 0)
             {
                 int returnStatus = 0;
                 byte[] cDataRead = new byte[8];

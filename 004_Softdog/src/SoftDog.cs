@@ -144,7 +144,7 @@ namespace Softdog
             }
             catch
             {
-                // If the bulk clear throws, the fallback zeroes clusters 0 to 24 one at a time.
+                // If the bulk clear throws, the fallback zeroes clusters 0 to 25 one at a time.
                 return softDog.Clear(0, 25);
             }
             finally

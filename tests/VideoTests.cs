@@ -52,7 +52,30 @@ namespace Tests
         {
             using (FormVideoAforge form = new FormVideoAforge(enableEvent: false, checkItemSelect: false))
             {
+                // The UI thread keeps drawing the shown frame while new frames come in.
+                PictureBox picture = (PictureBox)form.Controls.Find("picMainImage", true).Single();
+                int failures = 0;
+                Timer painter = new Timer { Interval = 1 };
+                painter.Tick += (s, e) =>
+                {
+                    for (int i = 0; i < 20; i++)
+                    {
+                        try
+                        {
+                            picture.Refresh();
+                            Image shown = picture.Image;
+                            if (shown != null)
+                            {
+                                using (Graphics g = picture.CreateGraphics()) g.DrawImage(shown, 0, 0, shown.Width / 10, shown.Height / 10);
+                            }
+                        }
+                        catch (ArgumentException) { failures++; }
+                    }
+                };
+                painter.Start();
                 Assert.Equal(DialogResult.OK, Run(form, "btnGetImage"));
+                painter.Stop();
+                Assert.Equal(0, failures);
                 Assert.Equal(new Size(1200, 1600), form.VideoMainImage.Size);
                 Assert.Equal(new[] { "采集图像成功!" }, messages);
             }

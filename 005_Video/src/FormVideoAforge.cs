@@ -469,11 +469,14 @@ public class FormVideoAforge : System.Windows.Forms.Form
             device.Start();
 
             // The index and device are recorded only after Start succeeds. If it throws, the old
-            // device has already been stopped and no device replaces it.
+            // device has already been stopped, no device replaces it and the user is told.
             this.MainSelectedIndex = this.cboMainDevices.SelectedIndex;
             mainDevice = device;
         }
-        catch { }
+        catch
+        {
+            MessageBox.Show("摄像头初始化失败!", "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
     }
     /// <summary>
     /// 主摄像头新帧事件
@@ -508,15 +511,19 @@ public class FormVideoAforge : System.Windows.Forms.Form
                     ImageBlackEageHelper.SignImage(srcImage, 250);
                 }
 
-                // The old image is disposed only after the PictureBox holds the new one, so the
-                // control never paints a disposed bitmap.
-                Image old = this.picMainImage.Image;
-                this.picMainImage.Image = srcImage;
-                if (old != null)
+                // The image is swapped on the UI thread, which also paints it, and the old image is
+                // disposed only after the PictureBox holds the new one, so the control never paints
+                // a disposed bitmap.
+                this.picMainImage.BeginInvoke(new Action(() =>
                 {
-                    old.Dispose();
-                    old = null;
-                }
+                    Image old = this.picMainImage.Image;
+                    this.picMainImage.Image = srcImage;
+                    if (old != null)
+                    {
+                        old.Dispose();
+                        old = null;
+                    }
+                }));
             }
         }
         catch { }
@@ -562,7 +569,10 @@ public class FormVideoAforge : System.Windows.Forms.Form
             subDevice = device;
             this.SubMainSelectedIndex = index;
         }
-        catch { }
+        catch
+        {
+            MessageBox.Show("摄像头初始化失败!", "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
     }
     /// <summary>
     /// 副摄像头新帧事件
@@ -575,10 +585,13 @@ public class FormVideoAforge : System.Windows.Forms.Form
             {
                 Bitmap oImage = eventArgs.Frame.Clone() as Bitmap;
 
-                Image old = this.picSubImage.Image; 
-                this.picSubImage.Image = oImage;
-                if (old != null)
-                    old.Dispose(); 
+                this.picSubImage.BeginInvoke(new Action(() =>
+                {
+                    Image old = this.picSubImage.Image;
+                    this.picSubImage.Image = oImage;
+                    if (old != null)
+                        old.Dispose();
+                }));
             }
         }
         catch { }

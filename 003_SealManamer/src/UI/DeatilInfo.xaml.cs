@@ -36,6 +36,11 @@ namespace SealManamer.UI
         private void InitData()
         {
             SqliteData.Model.SealNoteModel model = DBServer_Query.GetSealNoteModelByNoteId(noteId);           
+            //记录不存在或查询失败时不显示内容
+            if (model == null)
+            {
+                return;
+            }
             SealContentCbx.Text =model.SealType;
             DepartmentCbx.Text = model.SealDepartment;
             ApplyerCbx.Text = model.SignApplyer;
@@ -46,7 +51,7 @@ namespace SealManamer.UI
             txtSignReason.Text = model.SignReason;
             //查询文件列表
             SqliteData.Model.SealFileModel[] fileModel = DBServer_Query.GetSealFileModelByNoteId(noteId);
-            foreach (SqliteData.Model.SealFileModel fm in fileModel)
+            foreach (SqliteData.Model.SealFileModel fm in fileModel ?? new SqliteData.Model.SealFileModel[0])
             { 
                 SealFileDoc model1 = new SealFileDoc();
                 model1.FileId = fm.FileId;

@@ -27,14 +27,12 @@ namespace SealManamer.UI
             {
                 Directory.Delete(LogHelper.tmpPath, true);
             }
-            else
-                Directory.CreateDirectory(LogHelper.tmpPath);
+            Directory.CreateDirectory(LogHelper.tmpPath);
             if (Directory.Exists(LogHelper.tmpSpacePath))
             {
                 Directory.Delete(LogHelper.tmpSpacePath, true);
             }
-            else
-                Directory.CreateDirectory(LogHelper.tmpSpacePath);
+            Directory.CreateDirectory(LogHelper.tmpSpacePath);
             SealUserModel sealUser = DBServer_Login.GetLoginInfo();
             if (sealUser != null && !SealDataAccess.isInit)
             {

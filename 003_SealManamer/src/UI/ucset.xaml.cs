@@ -87,6 +87,13 @@ namespace SealManamer.UI
                                 return;
                             }
 
+                            //原始密码须与数据库中的相符，否则数据库拒绝修改而密码管家已被改写
+                            if (!sealLogin.UserPwd.Equals(h.GetHashString(h.GetHashString(pbxOriginalPwd.Password.Trim()))))
+                            {
+                                MessageBox.Show("原始密码不对，请核查！", "系统提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                                return;
+                            }
+
                             softdog.VariablePassword = pbxNewPwd.Password.Trim();
 
                             var flag = Helper.SoftdogHelper.RegistSoftDog(softdog);

@@ -105,8 +105,8 @@ namespace Origin.Mapper
             {
                 return converter.ConvertFrom(from);
             }
-            // The type converters above take numbers from strings only. A number for an enum or
-            // another number type, also behind Nullable, is converted here.
+            // The type converters above give no enum, decimal or Nullable from a number; such a
+            // number is converted here.
             Type target = Nullable.GetUnderlyingType(toType) ?? toType;
             if (target.IsEnum)
             {

@@ -576,9 +576,9 @@ namespace Origin.Data
                 tableName = template.TableName;
             }
             QueryCommand condition = BuildQueryCommand(template, pageModel, true);
-            String sql2 = String.Format(" Select Count(*) TotalRecord From {0} {1} ", tableName, condition.Command);
+            String countSql = String.Format(" Select Count(*) TotalRecord From {0} {1} ", tableName, condition.Command);
             String sql = String.Format(" Select {0} * From (Select Row_Number() Over(Order By {1} {2}) As RowIndex,{3} From {4} {5} ) As Temp \r\n Where RowIndex>{6} And RowIndex<={7} Order By RowIndex", (top == null ? null : String.Format("Top {0}", top.Value)), orderBy, (orderType == OrderType.Asc ? "Asc" : "Desc"), (String.IsNullOrWhiteSpace(display) ? "*" : display), tableName, condition.Command, (pageModel.CurrentIndex == 1 ? 0 : (pageModel.CurrentIndex - 1) * pageModel.PageSize), (top == null ? pageModel.CurrentIndex * pageModel.PageSize : Math.Min(pageModel.CurrentIndex * pageModel.PageSize, top.Value)));
-            int recordCounts = int.Parse(base.ExecuteScalar(sql2, condition.Parameters).ToString());
+            int recordCounts = int.Parse(base.ExecuteScalar(countSql, condition.Parameters).ToString());
             DataTable dataTable = base.ExecuteDataTable(sql, condition.Parameters);
             if (top != null && top.Value < recordCounts)
             {
@@ -614,8 +614,8 @@ namespace Origin.Data
             IDictionary<String, MemberInfo> members = GetMembers(queryModel.GetType());
             foreach (MemberInfo member in members.Values)
             {
-                ColumnAttribute attributeA = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => typeof(ColumnAttribute).IsAssignableFrom(key.GetType()));
-                String columnName = (attributeA == null ? member.Name : attributeA.ColumnName);
+                ColumnAttribute columnAttr = (ColumnAttribute)member.GetCustomAttributes(false).FirstOrDefault(key => typeof(ColumnAttribute).IsAssignableFrom(key.GetType()));
+                String columnName = (columnAttr == null ? member.Name : columnAttr.ColumnName);
                 IDbColumn column = template.GetColumn(columnName);
                 if (column == null)
                 {
@@ -635,77 +635,77 @@ namespace Origin.Data
                         continue;
                     }
                 }
-                QueryAttribute attributeB = (QueryAttribute)member.GetCustomAttributes(false).Where(key => typeof(QueryAttribute).IsAssignableFrom(key.GetType())).FirstOrDefault();
-                if (attributeB == null)
+                QueryAttribute queryAttr = (QueryAttribute)member.GetCustomAttributes(false).Where(key => typeof(QueryAttribute).IsAssignableFrom(key.GetType())).FirstOrDefault();
+                if (queryAttr == null)
                 {
                     continue;
                 }
-                if (attributeB.Type == QueryType.Equal)
+                if (queryAttr.Type == QueryType.Equal)
                 {
                     command.AppendFormat("\r\n And [{0}] = {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.NotEqual)
+                else if (queryAttr.Type == QueryType.NotEqual)
                 {
                     command.AppendFormat("\r\n And [{0}] != {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.Greater)
+                else if (queryAttr.Type == QueryType.Greater)
                 {
                     command.AppendFormat("\r\n And [{0}] > {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.GreaterOrEqual)
+                else if (queryAttr.Type == QueryType.GreaterOrEqual)
                 {
                     command.AppendFormat("\r\n And [{0}] >= {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.Less)
+                else if (queryAttr.Type == QueryType.Less)
                 {
                     command.AppendFormat("\r\n And [{0}] < {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.LessOrEqual)
+                else if (queryAttr.Type == QueryType.LessOrEqual)
                 {
                     command.AppendFormat("\r\n And [{0}] <= {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.Like)
+                else if (queryAttr.Type == QueryType.Like)
                 {
                     command.AppendFormat("\r\n And [{0}] Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, value));
                 }
-                else if (attributeB.Type == QueryType.FullLike)
+                else if (queryAttr.Type == QueryType.FullLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), (column.Length + 2), (String.Format("%{0}%", value.ToString()))));
                 }
-                else if (attributeB.Type == QueryType.LeftLike)
+                else if (queryAttr.Type == QueryType.LeftLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), (column.Length + 1), (String.Format("%{0}", value.ToString()))));
                 }
-                else if (attributeB.Type == QueryType.RightLike)
+                else if (queryAttr.Type == QueryType.RightLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), (column.Length + 1), (String.Format("{0}%", value.ToString()))));
                 }
-                else if (attributeB.Type == QueryType.NotLike)
+                else if (queryAttr.Type == QueryType.NotLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Not Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), column.Length, (String.Format("{0}", value.ToString()))));
                 }
-                else if (attributeB.Type == QueryType.NotFullLike)
+                else if (queryAttr.Type == QueryType.NotFullLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Not Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), (column.Length + 2), (String.Format("%{0}%", value.ToString()))));
                 }
-                else if (attributeB.Type == QueryType.NotLeftLike)
+                else if (queryAttr.Type == QueryType.NotLeftLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Not Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), (column.Length + 1), (String.Format("%{0}", value.ToString()))));
                 }
-                else if (attributeB.Type == QueryType.NotRightLike)
+                else if (queryAttr.Type == QueryType.NotRightLike)
                 {
                     command.AppendFormat("\r\n And [{0}] Not Like {1}{2} ", column.Name, ParameterPrefix, member.Name);
                     parameters.Add(CreateParameter(member.Name, this.Convert(column.Type), (column.Length + 1), (String.Format("{0}%", value.ToString()))));

@@ -329,7 +329,7 @@ namespace Origin.Data
             }
 
             var parameters = new List<DbParameter>();
-            var whereBuidler = new StringBuilder("\r\n Where 1=1 ");
+            var whereBuilder = new StringBuilder("\r\n Where 1=1 ");
 
             foreach (var key in keys)
             {
@@ -340,12 +340,12 @@ namespace Origin.Data
 
                 var value = GetValue(members[key.Name], model);
 
-                whereBuidler.AppendFormat("\r\n And [{1}] = {0}{1}", this.ParameterPrefix, key.Name);
+                whereBuilder.AppendFormat("\r\n And [{1}] = {0}{1}", this.ParameterPrefix, key.Name);
 
                 parameters.Add(CreateParameter(key.Name, Convert(key.Type), key.Length, value));
             }
 
-            var command = string.Format(" Select Count(*) From [{0}] {1} ", tableName, whereBuidler.ToString());
+            var command = string.Format(" Select Count(*) From [{0}] {1} ", tableName, whereBuilder.ToString());
 
             var result = base.ExecuteScalar(command, parameters.ToArray());
 

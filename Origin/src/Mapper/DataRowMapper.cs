@@ -97,8 +97,8 @@ namespace Origin.Mapper
 
             // The row's table supplies the columns, so rows from differently shaped tables can
             // share this mapper.
-            IDictionary<string, IMember> souce = this.GetMembers(from as DataRow);
-            return this.Map(from, to, souce, this.Destination);
+            IDictionary<string, IMember> source = this.GetMembers(from as DataRow);
+            return this.Map(from, to, source, this.Destination);
         }
     }
 }

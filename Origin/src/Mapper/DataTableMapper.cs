@@ -12,13 +12,13 @@ namespace Origin.Mapper
     public class DataTableMapper : DataRowMapper
     {
         #region Fields
-        private Type ielementType;
-        private MethodInfo imethod;
-        private bool iisArray;
-        private bool iisCollection;
+        private Type elementType;
+        private MethodInfo method;
+        private bool isArray;
+        private bool isCollection;
         #endregion
 
-        #region Contructors
+        #region Constructors
 
         /// <summary>
         /// 初始化一个映射器的新实例。
@@ -50,7 +50,6 @@ namespace Origin.Mapper
             }
             else if (toType.IsGenericType)
             {
-                Type typeDefin = toType.GetGenericTypeDefinition();
                 Type[] genericType = toType.GetGenericArguments();
                 // Types with more than one type argument, such as dictionaries, are rejected here
                 // even if they are collections.
@@ -88,8 +87,8 @@ namespace Origin.Mapper
         /// </summary>
         protected Type ElementType
         {
-            get { return ielementType; }
-            set { ielementType = value; }
+            get { return elementType; }
+            set { elementType = value; }
         }
 
         /// <summary>
@@ -97,8 +96,8 @@ namespace Origin.Mapper
         /// </summary>
         protected MethodInfo Method
         {
-            get { return imethod; }
-            set { imethod = value; }
+            get { return method; }
+            set { method = value; }
         }
 
         /// <summary>
@@ -106,8 +105,8 @@ namespace Origin.Mapper
         /// </summary>
         protected bool IsArray
         {
-            get { return iisArray; }
-            set { iisArray = value; }
+            get { return isArray; }
+            set { isArray = value; }
         }
 
         /// <summary>
@@ -115,8 +114,8 @@ namespace Origin.Mapper
         /// </summary>
         protected bool IsCollection
         {
-            get { return iisCollection; }
-            set { iisCollection = value; }
+            get { return isCollection; }
+            set { isCollection = value; }
         }
 
         #endregion

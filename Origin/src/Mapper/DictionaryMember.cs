@@ -82,7 +82,7 @@ namespace Origin.Mapper
         /// </summary>
         /// <param name="to">对象</param>
         /// <param name="value">值</param>
-        public override void SetVaue(object to, object value)
+        public override void SetValue(object to, object value)
         {
             if (to == null)
             {

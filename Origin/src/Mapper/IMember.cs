@@ -38,7 +38,7 @@ namespace Origin.Mapper
         /// </summary>
         /// <param name="to">值映射类型</param>
         /// <param name="value">值</param>
-        void SetVaue(object to, object value);
+        void SetValue(object to, object value);
 
     }
 

@@ -60,7 +60,7 @@ namespace Origin.Mapper
                 if (destination.ContainsKey(item.Name))
                 {
                     obj = item.GetValue(from);
-                    destination[item.Name].SetVaue(to, Convent(obj, destination[item.Name].Type));
+                    destination[item.Name].SetValue(to, Convent(obj, destination[item.Name].Type));
                 }
             }
             return to;

@@ -39,7 +39,7 @@ namespace Origin.Mapper
         /// </summary>
         /// <param name="to">目标宿主对象。</param>
         /// <param name="value">指定成员的值。</param>
-        public abstract void SetVaue(object to, object value);
+        public abstract void SetValue(object to, object value);
 
         /// <summary>
         /// 返回映射成员的字符串形式。

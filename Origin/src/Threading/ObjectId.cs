@@ -209,24 +209,24 @@ namespace Origin.Threading
 
             // Each field is reversed back into low-byte-first order and padded to eight bytes
             // before BitConverter reads it. This undoes the layout written by ToArray.
-            byte[] bytes = new byte[5];
-            Buffer.BlockCopy(array, 0, bytes, 0, 5);
-            bytes = bytes.Reverse().ToArray();
-            byte[] bytes1 = new byte[6];
-            Buffer.BlockCopy(array, 7, bytes1, 0, 6);
-            bytes1 = bytes1.Reverse().ToArray();
+            byte[] timeBytes = new byte[5];
+            Buffer.BlockCopy(array, 0, timeBytes, 0, 5);
+            timeBytes = timeBytes.Reverse().ToArray();
+            byte[] processBytes = new byte[6];
+            Buffer.BlockCopy(array, 7, processBytes, 0, 6);
+            processBytes = processBytes.Reverse().ToArray();
 
-            byte[] fbts = new byte[8];
-            byte[] bts1 = new byte[2];
+            byte[] timeTicksBytes = new byte[8];
+            byte[] numberBytes = new byte[2];
 
-            byte[] fbts1 = new byte[8];
+            byte[] processCodeBytes = new byte[8];
 
-            Buffer.BlockCopy(bytes, 0, fbts, 0, 5);
-            Buffer.BlockCopy(array, 5, bts1, 0, 2);
-            Buffer.BlockCopy(bytes1, 0, fbts1, 0, 6);
+            Buffer.BlockCopy(timeBytes, 0, timeTicksBytes, 0, 5);
+            Buffer.BlockCopy(array, 5, numberBytes, 0, 2);
+            Buffer.BlockCopy(processBytes, 0, processCodeBytes, 0, 6);
 
 
-            return new ObjectId(BitConverter.ToUInt64(fbts1, 0), BitConverter.ToUInt64(fbts, 0), BitConverter.ToUInt16(bts1, 0));
+            return new ObjectId(BitConverter.ToUInt64(processCodeBytes, 0), BitConverter.ToUInt64(timeTicksBytes, 0), BitConverter.ToUInt16(numberBytes, 0));
         }
         public static ObjectId Parse(string input)
         {
@@ -248,27 +248,27 @@ namespace Origin.Threading
         {
             byte[] processCode = new byte[6];
 
-            byte[] fbts = BitConverter.GetBytes(this.ProcessCode);
+            byte[] processCodeBytes = BitConverter.GetBytes(this.ProcessCode);
 
-            Buffer.BlockCopy(fbts, 0, processCode, 0, 6);
+            Buffer.BlockCopy(processCodeBytes, 0, processCode, 0, 6);
 
-            byte[] bytes = new byte[5];
+            byte[] timeBytes = new byte[5];
 
-            byte[] fbts1 = BitConverter.GetBytes(this.TimeTicks);
+            byte[] timeTicksBytes = BitConverter.GetBytes(this.TimeTicks);
 
-            Buffer.BlockCopy(fbts1, 0, bytes, 0, 5);
+            Buffer.BlockCopy(timeTicksBytes, 0, timeBytes, 0, 5);
 
-            byte[] num = BitConverter.GetBytes(this.Number);
+            byte[] numberBytes = BitConverter.GetBytes(this.Number);
 
 
             byte[] array = new byte[length];
 
             // The time bytes are written high byte first, so comparing the byte arrays orders
             // identifiers by creation time before the counter.
-            Buffer.BlockCopy(bytes.Reverse().ToArray(), 0, array, 0, 5);
+            Buffer.BlockCopy(timeBytes.Reverse().ToArray(), 0, array, 0, 5);
             // The number is copied in BitConverter's native order, without reversal. Parse reads
             // it back the same way.
-            Buffer.BlockCopy(num, 0, array, 5, 2);
+            Buffer.BlockCopy(numberBytes, 0, array, 5, 2);
 
             Buffer.BlockCopy(processCode.Reverse().ToArray(), 0, array, 7, 6);
 

@@ -152,13 +152,13 @@ namespace Origin.Command
                         context.Exception = ex;
                         handler.OnException(context);
                     }
-                    catch (Exception ixex)
+                    catch (Exception innerEx)
                     {
                         try
                         {
                             // Errors inside the handler's own error hook go to OnException, and
                             // anything that throws is swallowed.
-                            OnException(ixex);
+                            OnException(innerEx);
                         }
                         catch { }
                     }

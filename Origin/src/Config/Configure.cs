@@ -309,9 +309,8 @@ namespace Origin.Config
                 // wrapped in <ArrayOfString>. The direct children of the section become the array
                 // items.
                 StringBuilder xmlBuilder = new StringBuilder(String.Format("<ArrayOf{0}>\r\n", xmlEleType.Name));
-                foreach (XElement ele in element.Elements())
+                foreach (XElement child in element.Elements())
                 {
-                    XElement child = ele;
                     xmlBuilder.AppendFormat("  {0}\r\n", child.ToString());
                 }
                 xmlBuilder.AppendFormat(String.Format("</ArrayOf{0}>\r\n", xmlEleType.Name));
@@ -325,9 +324,8 @@ namespace Origin.Config
             //文件中的配置节点构造成警该类型进行 Xml 序列化后的形式，进而进行反序列化
             //得到该类型的实例。 
             StringBuilder builder = new StringBuilder(String.Format("<{0}>\r\n", type.Name));
-            foreach (XElement ele in element.Elements())
+            foreach (XElement child in element.Elements())
             {
-                XElement child = ele;
                 builder.AppendFormat("  {0}\r\n", child.ToString());
             }
             builder.AppendFormat(String.Format("</{0}>\r\n", type.Name));

@@ -108,37 +108,37 @@ namespace System
                 hexType == HexType.H16)
             {
                 input = input.ToUpper().Replace("-", "");
-                int fromBase = 2, byteNume = 2;
+                int fromBase = 2, digitsPerByte = 2;
                 if (hexType == HexType.H2)
                 {
                     fromBase = 2;
-                    byteNume = 8;
+                    digitsPerByte = 8;
                 }
                 else if (hexType == HexType.H8)
                 {
                     fromBase = 8;
-                    byteNume = 4;
+                    digitsPerByte = 4;
                 }
                 else if (hexType == HexType.H10)
                 {
                     fromBase = 10;
-                    byteNume = 3;
+                    digitsPerByte = 3;
                 }
                 else if (hexType == HexType.H16)
                 {
                     fromBase = 16;
-                    byteNume = 2;
+                    digitsPerByte = 2;
                 }
-                if (input.Length % byteNume != 0)
+                if (input.Length % digitsPerByte != 0)
                 {
-                    throw new ArgumentException(string.Format("参数input长度应为{0}的整数倍。", byteNume), "input");
+                    throw new ArgumentException(string.Format("参数input长度应为{0}的整数倍。", digitsPerByte), "input");
                 }
-                byte[] resultt = new byte[input.Length / byteNume];
-                for (int i = 0; i < resultt.Length; i++)
+                byte[] result = new byte[input.Length / digitsPerByte];
+                for (int i = 0; i < result.Length; i++)
                 {
-                    resultt[i] = Convert.ToByte(input.Substring(i * byteNume, byteNume), fromBase);
+                    result[i] = Convert.ToByte(input.Substring(i * digitsPerByte, digitsPerByte), fromBase);
                 }
-                return resultt;
+                return result;
             }
             else if (hexType == HexType.H64)
             {
@@ -164,33 +164,33 @@ namespace System
                 hexType == HexType.H10 ||
                 hexType == HexType.H16)
             {
-                int fromBase = 2, byteNume = 2;
+                int fromBase = 2, digitsPerByte = 2;
                 if (hexType == HexType.H2)
                 {
                     fromBase = 2;
-                    byteNume = 8;
+                    digitsPerByte = 8;
                 }
                 else if (hexType == HexType.H8)
                 {
                     fromBase = 8;
-                    byteNume = 4;
+                    digitsPerByte = 4;
                 }
                 else if (hexType == HexType.H10)
                 {
                     fromBase = 10;
-                    byteNume = 3;
+                    digitsPerByte = 3;
                 }
                 else if (hexType == HexType.H16)
                 {
                     fromBase = 16;
-                    byteNume = 2;
+                    digitsPerByte = 2;
                 }
-                char[] chars = new char[input.Length * byteNume];
+                char[] chars = new char[input.Length * digitsPerByte];
                 int index = 0;
                 foreach (var item in input)
                 {
-                    string str = Convert.ToString(item, fromBase).PadLeft(byteNume, '0').ToUpper();
-                    for (int i = 0; i < byteNume; i++)
+                    string str = Convert.ToString(item, fromBase).PadLeft(digitsPerByte, '0').ToUpper();
+                    for (int i = 0; i < digitsPerByte; i++)
                     {
                         chars[index] = str[i];
                         index++;

@@ -315,7 +315,7 @@ namespace System
         /// <param name="timeout">请求超时设置，单位秒，默认为10秒。</param>
         /// <param name="header">头信息</param>
         /// <param name="container">Cookie无服务器容器。</param>
-        /// <param name="contentType">vontent Type,默认application/x-www-form-urlencoded</param>
+        /// <param name="contentType">Content Type,默认application/x-www-form-urlencoded</param>
         /// <returns>内容字符串。</returns>
         public static string Post(string url, object data, int timeout = 10, object header = null, CookieContainer container = null, string contentType = "application/x-www-form-urlencoded")
         {
@@ -339,7 +339,7 @@ namespace System
         /// <param name="timeout">请求超时设置，单位秒，默认为10秒。</param>
         /// <param name="header">头信息</param>
         /// <param name="container">Cookie无服务器容器。</param>
-        /// <param name="contentType">vontent Type,默认application/x-www-form-urlencoded</param>
+        /// <param name="contentType">Content Type,默认application/x-www-form-urlencoded</param>
         /// <returns>内容字符串。</returns>
         public static string Post(string url, object data, Encoding encoding, int timeout = 10, object header = null, CookieContainer container = null, string contentType = "application/x-www-form-urlencoded")
         {
@@ -406,7 +406,7 @@ namespace System
         /// <param name="timeout">请求超时设置，单位秒，默认为10秒。</param>
         /// <param name="header">头信息</param>
         /// <param name="container">Cookie无服务器容器。</param>
-        /// <param name="contentType">vontent Type,默认application/x-www-form-urlencoded</param>
+        /// <param name="contentType">Content Type,默认application/x-www-form-urlencoded</param>
         /// <returns>响应。</returns>
         public static HttpWebResponse PostResponse(string url, object data, Encoding encoding, int timeout = 10, object header = null, CookieContainer container = null, string contentType = "application/x-www-form-urlencoded")
         {

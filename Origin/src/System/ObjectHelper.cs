@@ -46,8 +46,8 @@ namespace System
                     dictionary.Add(property.Name, value);
                 }
 
-                FieldInfo[] files = item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
-                foreach (FieldInfo field in files)
+                FieldInfo[] fields = item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
+                foreach (FieldInfo field in fields)
                 {
                     value = field.GetValue(item);
                     if (removeEmpty && (value == null || string.IsNullOrWhiteSpace(value.ToString())))
@@ -102,8 +102,8 @@ namespace System
                     dictionary.Add(property.Name, value == null ? null : value.ToString());
                 }
 
-                FieldInfo[] files = item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
-                foreach (FieldInfo field in files)
+                FieldInfo[] fields = item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
+                foreach (FieldInfo field in fields)
                 {
                     value = field.GetValue(item);
                     if (removeEmpty && (value == null || string.IsNullOrWhiteSpace(value.ToString())))

@@ -15,7 +15,7 @@ namespace System
         /// <returns>处理后的长整形数字。</returns>
         public static long GetHashNumber(string input)
         {
-            return (long)GetHashNumber(input, 9223372036854775807);
+            return (long)GetHashNumber(input, long.MaxValue);
         }
 
         /// <summary>

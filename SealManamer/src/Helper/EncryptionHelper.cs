@@ -1,6 +1,6 @@
 using Origin.Cryptography;
 
-namespace SealManager.Helper
+namespace SealManamer.Helper
 {
     /// <summary>
     /// 单位验证请求字段的加密

@@ -5,7 +5,6 @@ using SealManamer.Model;
 using Softdog;
 using SqliteData;
 using SqliteData.Model;
-using SealManager.Helper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -133,8 +132,8 @@ namespace SealManamer.UI
                                 c.DBLinkType = "1";
                                 c.DBIP = tbxLinKip.Text.Trim();
                                 c.DBUser = tbxDBUser.Text.Trim();
-                                AESSymmetricProvider aEption = new AESSymmetricProvider();
-                                c.DBPwd = aEption.Encrypt(pbxDBPwd.Password.Trim());
+                                AESSymmetricProvider aes = new AESSymmetricProvider();
+                                c.DBPwd = aes.Encrypt(pbxDBPwd.Password.Trim());
                             }
                             else
                             {

@@ -14,8 +14,7 @@ namespace SealManamer.DBServer
             {
                 SealDataAccess access = new SealDataAccess();
                 //获取用户
-                SealUserModel um = access.GetUser();
-                return um;
+                return access.GetUser();
             }
             catch (Exception ex)
             {

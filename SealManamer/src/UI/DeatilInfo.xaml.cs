@@ -53,16 +53,16 @@ namespace SealManamer.UI
             SqliteData.Model.SealFileModel[] fileModel = DBServer_Query.GetSealFileModelByNoteId(noteId);
             foreach (SqliteData.Model.SealFileModel fm in fileModel ?? new SqliteData.Model.SealFileModel[0])
             { 
-                SealFileDoc model1 = new SealFileDoc();
-                model1.FileId = fm.FileId;
-                model1.FileName = fm.FileName;
-                model1.Operator = "查看";
-                model1.Suffix = fm.FileSuffix;
-                model1.FileType = fm.FileType.Equals("1") ? "电子文档" : "电子图片";
-                if (model1.FileType.Equals("电子文档"))
-                    list.Add(model1);
-                else if (model1.FileType.Equals("电子图片"))
-                    listImg.Add(model1);
+                SealFileDoc doc = new SealFileDoc();
+                doc.FileId = fm.FileId;
+                doc.FileName = fm.FileName;
+                doc.Operator = "查看";
+                doc.Suffix = fm.FileSuffix;
+                doc.FileType = fm.FileType.Equals("1") ? "电子文档" : "电子图片";
+                if (doc.FileType.Equals("电子文档"))
+                    list.Add(doc);
+                else if (doc.FileType.Equals("电子图片"))
+                    listImg.Add(doc);
             }
             gridAlarm.ItemsSource = null;
             gridAlarm.ItemsSource = list;

@@ -189,8 +189,8 @@ namespace SealManamer.UI
                     config.DBLinkType = "1";
                     config.DBIP = txtIpAddress.Text.Trim();
                     config.DBUser = pbxLinkUser.Text.Trim();
-                    AESSymmetricProvider iaesP = new AESSymmetricProvider();
-                    config.DBPwd = iaesP.Encrypt(pbxLinkPwd.Password.Trim());
+                    AESSymmetricProvider aes = new AESSymmetricProvider();
+                    config.DBPwd = aes.Encrypt(pbxLinkPwd.Password.Trim());
                 }
                 else
                 {

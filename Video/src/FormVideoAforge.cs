@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using System.Reflection;
-using System.Threading;
 
 using AForge.Video;
 using AForge.Video.DirectShow;
@@ -28,7 +27,6 @@ public class FormVideoAforge : System.Windows.Forms.Form
     private VideoCaptureDevice mainDevice = null;
     private VideoCaptureDevice subDevice = null;
 
-    private CameraPictureGetEventHandler VideoImageGet_Handler = null;
     /// <summary>
     /// 主摄像头图形
     /// </summary>
@@ -169,42 +167,12 @@ public class FormVideoAforge : System.Windows.Forms.Form
     /// <summary>
     /// 图像采集完成后引发的返回事件
     /// </summary>
-    public event CameraPictureGetEventHandler VideoImageGet_Event
-    {
-        add
-        {
-            CameraPictureGetEventHandler handler2;
-            // This is a lock-free add. If another thread changed the field between the read and
-            // CompareExchange, the loop retries with the newer delegate, so no subscription is
-            // lost.
-            CameraPictureGetEventHandler videoImageGet_Handler = this.VideoImageGet_Handler;
-            do
-            {
-                handler2 = videoImageGet_Handler;
-                CameraPictureGetEventHandler handler3 = (CameraPictureGetEventHandler)Delegate.Combine(handler2, value);
-                videoImageGet_Handler = Interlocked.CompareExchange<CameraPictureGetEventHandler>(ref this.VideoImageGet_Handler, handler3, handler2);
-            }
-            while (videoImageGet_Handler != handler2);
-        }
-        remove
-        {
-            CameraPictureGetEventHandler handler2;
-            // The same retry loop as add, so a concurrent add or remove is not overwritten.
-            CameraPictureGetEventHandler videoImageGet_Handler = this.VideoImageGet_Handler;
-            do
-            {
-                handler2 = videoImageGet_Handler;
-                CameraPictureGetEventHandler handler3 = (CameraPictureGetEventHandler)Delegate.Remove(handler2, value);
-                videoImageGet_Handler = Interlocked.CompareExchange<CameraPictureGetEventHandler>(ref this.VideoImageGet_Handler, handler3, handler2);
-            }
-            while (videoImageGet_Handler != handler2);
-        }
-    }
+    public event CameraPictureGetEventHandler VideoImageGet_Event;
     internal void OnCameraPictureGet(Image mainImage, Image subImage, string memo, Size cutSize)
     {
-        if (this.VideoImageGet_Handler != null)
+        if (this.VideoImageGet_Event != null)
         {
-            this.VideoImageGet_Handler(mainImage, subImage, memo, cutSize);
+            this.VideoImageGet_Event(mainImage, subImage, memo, cutSize);
         }
     }
 	
@@ -956,8 +924,8 @@ public class FormVideoAforge : System.Windows.Forms.Form
                 {
                     // imageRatio is the Zoom scale, the smaller of the two control-to-image
                     // ratios.
-                    float widthRatio = (float)rect.Width * 1.0f / picMainImage.Image.Width;
-                    float heightRatio = (float)rect.Height * 1.0f / picMainImage.Image.Height;
+                    float widthRatio = (float)rect.Width / picMainImage.Image.Width;
+                    float heightRatio = (float)rect.Height / picMainImage.Image.Height;
                     imageRatio = heightRatio >= widthRatio ? widthRatio : heightRatio;
                 }
 

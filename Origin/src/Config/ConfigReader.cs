@@ -1,12 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 
 namespace Origin.Config
 {
     /// <summary>
-    /// 配置读取器，读取应用程序目录中根节点为 Origin 的 .config 文件
+    /// 配置读取器，读取应用程序目录中的 .config 文件；根节点不是 Origin 的由 Configure 跳过
     /// </summary>
     public class ConfigReader : IConfigReader
     {
@@ -19,7 +18,6 @@ namespace Origin.Config
             return Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.config")
                 .OrderBy(key => key, StringComparer.OrdinalIgnoreCase)
                 .Select(File.ReadAllText)
-                .Where(key => XDocument.Parse(key).Root.Name == "Origin")
                 .ToArray();
         }
     }
